@@ -7,7 +7,7 @@ using System.Collections;
 public class BRequest : MonoBehaviour
 {
 
-		private string link = "http://203.0.113.1/brareto/d2sinapp/public/";
+		public string link = "http://127.0.0.1:8080/brareto/d2sinapp/public/";
 		private string get_send_score = "get_send_score_new";
 		private string get_check_position = "get_check_position";
 		private string get_link_app = "get_link_app";

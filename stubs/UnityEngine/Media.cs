@@ -1,0 +1,28 @@
+// Stand-in for the engine's (Unity's) assets and sound: placeholder sprites and silent clips with
+// names; an AudioSource reports what it plays on standard output.
+namespace UnityEngine
+{
+	public class Sprite : Object
+	{
+		public Sprite(string name) { this.name = name; }
+	}
+
+	public class AudioClip : Object
+	{
+		public AudioClip(string name) { this.name = name; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public bool isPlaying;
+
+		public void Play()
+		{
+			isPlaying = true;
+			Engine.Report("play " + (clip == null ? "nothing" : clip.name));
+		}
+
+		public void Pause() { isPlaying = false; }
+	}
+}

@@ -14,7 +14,7 @@ public static class Play
 		foreach (var f in typeof(Data).GetFields(BindingFlags.Static | BindingFlags.Public))
 			if (!f.Name.StartsWith("key_")) f.SetValue(null, f.FieldType == typeof(string) ? "" : System.Activator.CreateInstance(f.FieldType));
 		Data.cost_gold_save_level = 2000;
-		Host.Start(Path.GetTempFileName(), seed);
+		Host.Start(Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".json"), seed);
 	}
 
 	/// <summary>Runs typed commands as a user would and returns what the last one printed.</summary>

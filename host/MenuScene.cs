@@ -95,6 +95,6 @@ public static class MenuScene
 		wheel.imgs = B.sprites("red_bean", "gold", "level_skip", "blue_bean");
 		B.button("spin", lucky, wheel.spin, 0, -3);
 
-		(m.topscore, m.rename) = Panels.top_score(ui, () => m.set_disable_layer(5), () => m.set_enable_layer(6), m.rename_ok_button, () => m.set_disable_layer(6));
+		(m.topscore, m.rename) = Panels.top_score(ui, () => m.set_disable_layer(5), () => m.set_enable_layer(6), () => { m.set_disable_layer(6); m.rename_ok_button(); }, () => m.set_disable_layer(6));
 	}
 }

@@ -79,7 +79,11 @@ namespace UnityEngine
 		{
 			if (!to.isActiveAndEnabled || !other.isActiveAndEnabled) return;
 			foreach (var c in to.gameObject.components.ToArray())
-				if (c is MonoBehaviour b && b.enabled) b.send("OnTriggerEnter2D", other);
+				if (c is MonoBehaviour b && b.enabled) {
+					// As in the engine, a script made this frame has its Start before its first trigger.
+					if (!b.started) { b.started = true; b.send("Start"); }
+					b.send("OnTriggerEnter2D", other);
+				}
 		}
 	}
 }

@@ -23,6 +23,7 @@ public class MainTests
 		PlayerPrefs.Flush();
 		Data.id_level_select = level;
 		Data.id_player_select = hero;
+		UnityEngine.Random.InitState(seed);
 		SceneManager.LoadScene("main");
 		Engine.Frame();
 	}

@@ -412,7 +412,7 @@ public class MenuManager : MonoBehaviour {
 				float h = ((int)phut_data_1k) / 60 / 60;
 				phut_data_1k = phut_data_1k - ((int)phut_data_1k / 60 / 60 * 60 * 60);
 				float minutes = ((int)phut_data_1k) / 60 ;
-				float seconds = phut_data_1k % 60f;
+				float seconds = ((int)phut_data_1k) % 60;
 
 				time_lucky_left.gameObject.SetActive (true);
 				time_lucky_left.text = h.ToString ("00") + " : " + minutes.ToString("00") + " : " + seconds.ToString("00");

@@ -199,6 +199,9 @@ public class MenuTests
 		PlayerPrefs.SetString(Data.key_time_next_spin, (now + 37253000000L).ToString());
 		returning();
 		Assert.Equal("01 : 02 : 05", text("time_lucky_left"));
+		PlayerPrefs.SetString(Data.key_time_next_spin, (now + 35997000000L).ToString());
+		returning();
+		Assert.Equal("00 : 59 : 59", text("time_lucky_left"));
 		Assert.Equal("lucky is off", Play.Do("tap lucky"));
 		PlayerPrefs.SetString(Data.key_time_next_spin, now.ToString());
 		Play.Do("wait 1");

@@ -130,7 +130,7 @@ public static class Host
 		var p = t.position;
 		s.Append(new string(' ', depth * 2) + go.name + " (" + p.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.##", CultureInfo.InvariantCulture) + ")");
 		var text = go.GetComponent<Text>();
-		if (text != null) s.Append(" \"" + text.text + "\"" + (text.color.g == 0 ? " red" : ""));
+		if (text != null) s.Append(" \"" + text.text.Replace("\n", " / ") + "\"" + (text.color.g == 0 ? " red" : ""));
 		var label = go.GetComponent<LabelGui>();
 		if (label != null) s.Append(" \"" + label.text + "\"");
 		var input = go.GetComponent<InputField>();

@@ -28,10 +28,9 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView
 	{
-		public bool shown;
 		public BannerView(string adUnitId) { }
-		public void Show() { shown = true; Engine.Report("banner shown"); }
-		public void Hide() { shown = false; Engine.Report("banner hidden"); }
+		public void Show() { Engine.Report("banner shown"); }
+		public void Hide() { Engine.Report("banner hidden"); }
 	}
 
 	public class InterstitialAd

@@ -15,14 +15,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool isPlaying;
+		public void Play() { Engine.Report("play " + (clip == null ? "nothing" : clip.name)); }
 
-		public void Play()
-		{
-			isPlaying = true;
-			Engine.Report("play " + (clip == null ? "nothing" : clip.name));
-		}
-
-		public void Pause() { isPlaying = false; }
+		public void Pause() { }
 	}
 }

@@ -53,10 +53,10 @@ public class MenuManager : MonoBehaviour {
 		cost = new int[]{0, 2000, 10000, 15000, 30000, 50000, 100000, 175000, 300000};
 
 		Data.Init ();
-		// Only a fresh start moves the selected level to the newest unlocked level; returning from
-		// a game keeps the previous choice.
+		// Only a fresh start moves the selected level to the newest unlocked level, at most the last
+		// (16; unlock 17 marks all cleared); returning from a game keeps the previous choice.
 		if (!Data.back_menu)
-			Data.id_level_select = Data.id_level_unlock;
+			Data.id_level_select = Data.id_level_unlock < 17 ? Data.id_level_unlock : 16;
 
 		img_button_music.sprite = button_music_sprites [Data.music];
 

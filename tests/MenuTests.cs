@@ -234,6 +234,17 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void Map_opens_after_every_level_is_cleared()
+	{
+		Play.Fresh();
+		returning((Data.key_id_level_unlock, 17));
+		Play.Do("tap play");
+		Assert.Equal(Color.red, find("txt_level17").GetComponent<Text>().color);
+		Assert.Equal(new Vector3(-2, 0.7f, 0), find("map_hero0").transform.position);
+		Assert.NotNull(find("map_enemy17"));
+	}
+
+	[Fact]
 	public void Shop_buys_nothing_without_the_gold_or_the_turn()
 	{
 		Play.Fresh();

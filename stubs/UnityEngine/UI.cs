@@ -11,7 +11,14 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+		// A listener's exception is logged and the rest still run, as the engine does.
+		public void Invoke()
+		{
+			foreach (var l in listeners.ToArray()) {
+				try { l(); }
+				catch (Exception e) { UnityEngine.Engine.exception(e); }
+			}
+		}
 	}
 }
 

@@ -9,8 +9,8 @@ public class Crit : MonoBehaviour {
 
 	public void OnEnable() {
 		skeletonAnimation.AnimationState.SetAnimation(0, "animation", false);
-		// The handler is added on every enable and never removed, so a reused object gains one
-		// more subscription each time.
+		// Removed first, so a reused object keeps a single subscription.
+		skeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
 		skeletonAnimation.AnimationState.Complete += AnimationState_Complete;
 	}
 

@@ -10,7 +10,8 @@ public class Effect : MonoBehaviour {
 
 	private void OnEnable() {
 		skeletonAnimation.AnimationState.SetAnimation(1, animation_name, false);
-		// The subscription is never removed, so it piles up with each reuse from the pool.
+		// Removed first, so a reused effect keeps a single subscription.
+		skeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
 		skeletonAnimation.AnimationState.Complete += AnimationState_Complete;
 	}
 

@@ -198,9 +198,10 @@ public class Enemy : MonoBehaviour {
 				}
 			}
 			enemy_skeletonAnimation.AnimationState.SetAnimation(0, animation_name, false);
-			// These handlers are added on every attack and never removed, so each later event or
-			// completion calls them several times; is_create_bullet and is_attacking keep a single
-			// shot per attack.
+			// Removed first, so each event or completion calls them once; is_create_bullet and
+			// is_attacking keep a single shot per attack.
+			enemy_skeletonAnimation.AnimationState.Event -= Enemy_AnimationState_Event;
+			enemy_skeletonAnimation.AnimationState.Complete -= Enemy_AnimationState_Complete;
 			enemy_skeletonAnimation.AnimationState.Event += Enemy_AnimationState_Event;
 			enemy_skeletonAnimation.AnimationState.Complete += Enemy_AnimationState_Complete;
 		}
@@ -217,7 +218,7 @@ public class Enemy : MonoBehaviour {
 			// bullet_atk2 animation finishes.
 			if((type_bullet == 2 && is_attacking) || (type_bullet == 1 && skill_fly && is_attacking)) {
 				if(is_rotation) {
-					transform.rotation = new Quaternion(0, 0, 0, 0);
+					transform.rotation = Quaternion.identity;
 				}
 				enemy_skeletonAnimation.AnimationState.SetAnimation(0, "idle", true);
 				random_attack(max_time_delay_attack);
@@ -240,6 +241,7 @@ public class Enemy : MonoBehaviour {
 					if(!skill_fly) {
 						bullet_atk2.gameObject.SetActive(true);
 						bullet_atk2.AnimationState.SetAnimation(0, "animation", false);
+						bullet_atk2.AnimationState.Complete -= Bullet2_AnimationState_Complete;
 						bullet_atk2.AnimationState.Complete += Bullet2_AnimationState_Complete;
 					}
 					else {
@@ -280,7 +282,7 @@ public class Enemy : MonoBehaviour {
 
 	private void Bullet2_AnimationState_Complete(TrackEntry trackEntry) {
 		if(is_rotation) {
-			transform.rotation = new Quaternion(0, 0, 0, 0);
+			transform.rotation = Quaternion.identity;
 		}
 		enemy_skeletonAnimation.AnimationState.SetAnimation(0, "idle", true);
 		bullet_atk2.gameObject.SetActive(false);
@@ -325,6 +327,7 @@ public class Enemy : MonoBehaviour {
 						current_heath = 0;
 						is_die = true;
 						enemy_skeletonAnimation.AnimationState.SetAnimation(0, "die", false);
+						enemy_skeletonAnimation.AnimationState.Complete -= Enemy_AnimationState_Complete;
 						enemy_skeletonAnimation.AnimationState.Complete += Enemy_AnimationState_Complete;
 					}
 					blood.transform.localScale = new Vector2(current_heath / heath, 1);
@@ -356,6 +359,7 @@ public class Enemy : MonoBehaviour {
 				current_heath = 0;
 				is_die = true;
 				enemy_skeletonAnimation.AnimationState.SetAnimation(0, "die", false);
+				enemy_skeletonAnimation.AnimationState.Complete -= Enemy_AnimationState_Complete;
 				enemy_skeletonAnimation.AnimationState.Complete += Enemy_AnimationState_Complete;
 			}
 			blood.transform.localScale = new Vector2(current_heath / this.heath, 1);

@@ -37,8 +37,8 @@ public class Item : MonoBehaviour {
 		if(collision.tag.Equals("player")) {
 			ManagerController.instance.is_robo_heart = true;
 			item_skeletonAnimation.AnimationState.SetAnimation(0, "bubble_vo", false);
-			// The handler is added on every pickup and never removed, so it piles up on reused
-			// items.
+			// Removed first, so a reused item keeps a single subscription.
+			item_skeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
 			item_skeletonAnimation.AnimationState.Complete += AnimationState_Complete;
 			is_move = false;
 			// Stopping and disabling the collider keeps the pickup from triggering twice while it

@@ -643,8 +643,8 @@ public class ManagerController : MonoBehaviour
         int temp = PlayerPrefs.GetInt(Data.key_gold) + gold;
         is_update_gold = true;
         // Integer division splits the gain into about 20 steps: 600 gives 30 per step, about 1 s.
-        // A gain under 20 gives a step of 0.
-        delta = gold / 20;
+        // A gain under 20 steps by 1.
+        delta = Mathf.Max(1, gold / 20);
         Data.Save(ref Data.gold, temp, Data.key_gold);
     }
 
@@ -670,6 +670,7 @@ public class ManagerController : MonoBehaviour
         regienSkeletonAnimation.gameObject.SetActive(true);
         regienSkeletonAnimation.transform.position = pos;
         regienSkeletonAnimation.AnimationState.SetAnimation(0, "animation1", false);
+        regienSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete_Regen;
         regienSkeletonAnimation.AnimationState.Complete += AnimationState_Complete_Regen;
     }
     private void AnimationState_Complete_Regen(Spine.TrackEntry trackEntry)
@@ -683,6 +684,7 @@ public class ManagerController : MonoBehaviour
         remanakeletonAnimation.gameObject.SetActive(true);
         remanakeletonAnimation.transform.position = pos;
         remanakeletonAnimation.AnimationState.SetAnimation(0, "animation1", false);
+        remanakeletonAnimation.AnimationState.Complete -= AnimationState_Complete_Mana;
         remanakeletonAnimation.AnimationState.Complete += AnimationState_Complete_Mana;
     }
     private void AnimationState_Complete_Mana(Spine.TrackEntry trackEntry)

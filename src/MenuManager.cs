@@ -171,8 +171,8 @@ public class MenuManager : MonoBehaviour {
 		image_buttons [id_character].color = new Color32 (255, 255, 255, 255);
 		skeletonDataAssets_character_slecteds[id_character].AnimationState.SetAnimation(0, animation, false);
 
-		// The handler is added on every call, so each selection adds one more subscription to that
-		// skeleton.
+		// Removed first, so each skeleton keeps a single subscription however often it is selected.
+		skeletonDataAssets_character_slecteds[id_character].AnimationState.Complete -= AnimationState_Complete;
 		skeletonDataAssets_character_slecteds[id_character].AnimationState.Complete += AnimationState_Complete;
 	}
 
@@ -235,15 +235,6 @@ public class MenuManager : MonoBehaviour {
 		case 4://lucky
 			Data.current_layer = id_layer;
 
-			//set ngay thang nam gio
-			PlayerPrefs.SetString(Data.key_time_last_spin, System.DateTime.Now.Ticks.ToString());
-			// Wait grows by one hour per spin that day; hours to ticks uses 10,000,000 ticks per
-			// second, so 2 hours is 72,000,000,000 ticks.
-			ulong delta_time_next_spin = (ulong)Data.delta_time_spin * 60 * 60 * 10000000;
-			ulong time_next_spin = (ulong)System.DateTime.Now.Ticks + delta_time_next_spin;
-			PlayerPrefs.SetString (Data.key_time_next_spin, time_next_spin.ToString ());
-			PlayerPrefs.Flush ();
-
 			//count spins of the current day
 			string current_day = System.DateTime.Now.ToString("dd-MM-yyyy");
 			// The per-day count resets when the stored date string differs from today's.
@@ -254,6 +245,15 @@ public class MenuManager : MonoBehaviour {
 				PlayerPrefs.SetString (Data.key_time_reset_delta_time_spin, current_day);
 				PlayerPrefs.Flush ();
 			}
+
+			//set ngay thang nam gio
+			PlayerPrefs.SetString(Data.key_time_last_spin, System.DateTime.Now.Ticks.ToString());
+			// Wait grows by one hour per spin that day; hours to ticks uses 10,000,000 ticks per
+			// second, so 2 hours is 72,000,000,000 ticks.
+			ulong delta_time_next_spin = (ulong)Data.delta_time_spin * 60 * 60 * 10000000;
+			ulong time_next_spin = (ulong)System.DateTime.Now.Ticks + delta_time_next_spin;
+			PlayerPrefs.SetString (Data.key_time_next_spin, time_next_spin.ToString ());
+			PlayerPrefs.Flush ();
 
 			lucky_button.interactable = false;
 			set_lucky_button ();
@@ -285,6 +285,7 @@ public class MenuManager : MonoBehaviour {
 			break;
 		case 2://shop
 			Data.current_layer = 0;
+			clip_curent = 0;
 			shop.SetActive (false);
 			break;
 		case 3://map

@@ -93,8 +93,8 @@ public class Player : MonoBehaviour {
         transform.rotation = angleAxis1;
         kameSkeletonAnimation.gameObject.SetActive(true);
         kameSkeletonAnimation.AnimationState.SetAnimation(1, "animation", false);
-        // The handler is added again on every beam, so after n beams the same callback runs n
-        // times when the beam animation completes.
+        // Removed first, so the callback runs once when the beam animation completes.
+        kameSkeletonAnimation.AnimationState.Complete -= Kame_AnimationState_Complete;
         kameSkeletonAnimation.AnimationState.Complete += Kame_AnimationState_Complete;
         ManagerController.instance.is_slowmotion = true;
     }
@@ -103,9 +103,7 @@ public class Player : MonoBehaviour {
     {
         playerSkeletonAnimation.AnimationState.SetAnimation(0, "idle", true);
         kameSkeletonAnimation.gameObject.SetActive(false);
-        // An all-zero quaternion is not a valid rotation; the idle pose depends on how Unity
-        // treats it as identity.
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
         is_fire = false;
         ManagerController.instance.is_slowmotion = false;
         // Resets the time scale in case slow motion changed it while the beam played.
@@ -368,8 +366,9 @@ public class Player : MonoBehaviour {
                     is_fire = true;
                     current_pos = transform.position;
                     playerSkeletonAnimation.AnimationState.SetAnimation(0, "attack", false);
-                    // Like the beam, this adds another Complete handler on every attack. The
-                    // handler filters by animation name, but repeated copies still pile up.
+                    // Like the beam, the handler is removed first so copies do not pile up. The
+                    // handler filters by animation name.
+                    playerSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
                     playerSkeletonAnimation.AnimationState.Complete += AnimationState_Complete;
                 }
                 
@@ -422,6 +421,7 @@ public class Player : MonoBehaviour {
                         set_mana(-Mathf.CeilToInt(mana_cost_saiya * rotion_mana));
                         is_fire = true;
                         playerSkeletonAnimation.AnimationState.SetAnimation(0, "vannoicong", false);
+                        playerSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
                         playerSkeletonAnimation.AnimationState.Complete += AnimationState_Complete;
                     }
                     else
@@ -652,6 +652,7 @@ public class Player : MonoBehaviour {
                 }
                 SoundManager.PlaySound("click_fight");
                 playerSkeletonAnimation.AnimationState.SetAnimation(0, "attack", false);
+                playerSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
                 playerSkeletonAnimation.AnimationState.Complete += AnimationState_Complete;
             }
             

@@ -40,7 +40,8 @@ public class Robo : MonoBehaviour {
                     // this file.
                     ManagerController.instance.is_robo_heart = true;
                     roboSkeletonAnimation.AnimationState.SetAnimation(0, "baydi", false);
-                    // Each drop adds another Complete handler, just as Player does.
+                    // Removed first, as Player does, so drops do not pile up handlers.
+                    roboSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
                     roboSkeletonAnimation.AnimationState.Complete += AnimationState_Complete;
 
                     shield.SetActive(true);
@@ -70,6 +71,7 @@ public class Robo : MonoBehaviour {
             shield.SetActive(true);
 
             roboSkeletonAnimation.AnimationState.SetAnimation(0, "baydi", false);
+            roboSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
             roboSkeletonAnimation.AnimationState.Complete += AnimationState_Complete;
         }
     }

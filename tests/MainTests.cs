@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using EvmeTo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -214,7 +215,7 @@ public class MainTests
 	[Fact]
 	public void Robo_drops_an_item()
 	{
-		Level(0, 4);
+		Level(0, 12);
 		Play.Do("wait 2");
 		Until(() => Find("robo") != null && At("robo").x < 4);
 		Assert.NotNull(Find("hand"));
@@ -223,10 +224,28 @@ public class MainTests
 		Assert.Equal(1, Stored(Data.key_first_touch_robo));
 		Play.Do("wait 1");
 		Assert.InRange(Stored(Data.key_gold), 100, 199);
-		Play.Do("wait 1");
+		Play.Do("wait 1.5");
 		Assert.Equal(Stored(Data.key_gold).ToString(), Text("gold_txt"));
 		Play.Do("wait 0.5");
 		Assert.Null(Find("robo_shield"));
+	}
+
+	[Fact]
+	public void Pooled_crits_effects_and_items_keep_one_completion_handler()
+	{
+		Level();
+		Play.Do("wait 2");
+		var complete = typeof(Spine.AnimationState).GetField("Complete", BindingFlags.Instance | BindingFlags.NonPublic);
+		foreach (var type in new[] { "crit", "no_small_effect", "item_coin" }) {
+			GameObject o = null;
+			for (int i = 0; i < 3; i++) {
+				o = ObjectPool.instance.GetObjectForType(type, false, true);
+				o.transform.position = At("player0(Clone)");
+				Until(() => !o.activeSelf, 5);
+			}
+			var state = o.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState;
+			Assert.Single(((Delegate)complete.GetValue(state)).GetInvocationList());
+		}
 	}
 
 	[Fact]

@@ -123,10 +123,20 @@ public class MenuTests
 		Assert.Equal(250, PlayerPrefs.GetInt(Data.key_gold));
 		Assert.Null(find("lucky_panel"));
 		Assert.Equal(0, Data.current_layer);
-		Play.Do("tap lucky");
-		Assert.Equal(2, PlayerPrefs.GetInt(Data.key_delta_time_spin));
-		Assert.False(find("lucky").GetComponent<Button>().interactable);
+		Assert.Equal("lucky is off", Play.Do("tap lucky"));
 		Assert.NotNull(find("time_lucky_left"));
+	}
+
+	[Fact]
+	public void Next_spin_waits_an_hour_per_spin_of_the_day()
+	{
+		Play.Fresh();
+		PlayerPrefs.SetString(Data.key_time_reset_delta_time_spin, DateTime.Now.AddDays(-1).ToString("dd-MM-yyyy"));
+		returning((Data.key_delta_time_spin, 3));
+		Play.Do("tap lucky");
+		Assert.Equal(1, PlayerPrefs.GetInt(Data.key_delta_time_spin));
+		long wait = long.Parse(PlayerPrefs.GetString(Data.key_time_next_spin)) - long.Parse(PlayerPrefs.GetString(Data.key_time_last_spin));
+		Assert.InRange(wait, 36000000000L, 36010000000L);
 	}
 
 	[Fact]

@@ -2,31 +2,31 @@ using UnityEngine;
 using System.Collections;
 
 public class InforController : MonoBehaviour {
-    int ciel;
+    int level;
 	// Use this for initialization
 	void Start () {
 	    
 	}
 
-    public void set_ciel(int ciel)
+    public void set_level(int level)
     {
-        // Hides all icons first, then the coroutine shows the first ciel children one at a time.
+        // Hides all icons first, then the coroutine shows the first level children one at a time.
         foreach (Transform item in transform)
         {
             item.gameObject.SetActive(false);
         }
-        this.ciel = ciel;
-        StartCoroutine(Example());
+        this.level = level;
+        StartCoroutine(show_level());
     }
 
-    IEnumerator Example()
+    IEnumerator show_level()
     {
         int count = 0;
         foreach (Transform child in transform)
         {
-            // Children appear 0.03 s apart in hierarchy order. A ciel of 0 or less shows none, and
-            // a larger ciel shows every child.
-            if(count < ciel)
+            // Children appear 0.03 s apart in hierarchy order. A level of 0 or less shows none, and
+            // a larger level shows every child.
+            if(count < level)
             {
                 child.gameObject.SetActive(true);
             }

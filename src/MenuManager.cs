@@ -122,16 +122,16 @@ public class MenuManager : MonoBehaviour {
 	/// </summary>
 	public void select_character(int id_character)
 	{
-		//GoldCost vs CielGold
-		int[] goldcost = new int[]{1, 2, 3, 4, 5, 6, 7, 8, 9};
-		int[] cielgold_standard = new int[]{2, 3,  4, 4,     5, 5,   6,  7, 8};
-		int[] cielgold_butterfree = new int[]{2, 2, 3, 3,    4, 5,     6, 6,    7};
-		int[] cielgold_cabbage = new int[]{1,    2,    3,      4,   4, 4,   5, 5, 6};
+		// Icons lit on each of the four stat bars, per hero.
+		int[] stat0_levels = new int[]{1, 2, 3, 4, 5, 6, 7, 8, 9};
+		int[] stat1_levels = new int[]{2, 3,  4, 4,     5, 5,   6,  7, 8};
+		int[] stat2_levels = new int[]{2, 2, 3, 3,    4, 5,     6, 6,    7};
+		int[] stat3_levels = new int[]{1,    2,    3,      4,   4, 4,   5, 5, 6};
 
-		inforControllers [0].set_ciel (goldcost [id_character]);
-		inforControllers [1].set_ciel (cielgold_standard [id_character]);
-		inforControllers [2].set_ciel (cielgold_butterfree [id_character]);
-		inforControllers [3].set_ciel (cielgold_cabbage [id_character]);
+		inforControllers [0].set_level (stat0_levels [id_character]);
+		inforControllers [1].set_level (stat1_levels [id_character]);
+		inforControllers [2].set_level (stat2_levels [id_character]);
+		inforControllers [3].set_level (stat3_levels [id_character]);
 		
 		// Only the next hero after the last unlocked one can be bought, so anything further is
 		// shown without a price.

@@ -248,9 +248,8 @@ public class MenuManager : MonoBehaviour {
 
 			//set ngay thang nam gio
 			PlayerPrefs.SetString(Data.key_time_last_spin, System.DateTime.Now.Ticks.ToString());
-			// Wait grows by one hour per spin that day; hours to ticks uses 10,000,000 ticks per
-			// second, so 2 hours is 72,000,000,000 ticks.
-			ulong delta_time_next_spin = (ulong)Data.delta_time_spin * 60 * 60 * 10000000;
+			// Wait grows by one hour per spin that day.
+			ulong delta_time_next_spin = (ulong)(Data.delta_time_spin * System.TimeSpan.TicksPerHour);
 			ulong time_next_spin = (ulong)System.DateTime.Now.Ticks + delta_time_next_spin;
 			PlayerPrefs.SetString (Data.key_time_next_spin, time_next_spin.ToString ());
 			PlayerPrefs.Flush ();
@@ -329,16 +328,16 @@ public class MenuManager : MonoBehaviour {
 				current_level_map_goku = level;
 				map_gokus [Data.id_player_select].gameObject.SetActive (true);
 				// Hero stands 1 left and 0.7 above the button; set_map_goku uses the same offset.
-				Vector3 a = map_buttons [level].transform.position - new Vector3 (1f, -0.7f, 0);
-				if (a.x < map_gokus [Data.id_player_select].position.x) {
+				Vector3 target = map_buttons [level].transform.position - new Vector3 (1f, -0.7f, 0);
+				if (target.x < map_gokus [Data.id_player_select].position.x) {
 					// Negative x scale mirrors the hero so it faces left while flying left.
 					map_gokus [Data.id_player_select].transform.localScale = new Vector3 (-0.5f, 0.5f, 1f);
 				}
 
-				float dis = Vector2.Distance (a, new Vector2 (map_gokus [Data.id_player_select].position.x, map_gokus [Data.id_player_select].position.y));
+				float dis = Vector2.Distance (target, new Vector2 (map_gokus [Data.id_player_select].position.x, map_gokus [Data.id_player_select].position.y));
 				// Flight takes half a second per world unit, giving a speed of 2 units per second.
 				float time_fly = dis / 2f;
-				map_gokus [Data.id_player_select].DOMove (a, time_fly).OnComplete (() => {
+				map_gokus [Data.id_player_select].DOMove (target, time_fly).OnComplete (() => {
 					map_gokus [Data.id_player_select].transform.localScale = new Vector3 (0.5f, 0.5f, 1f);
 					set_map_enemies (level);
 					set_view_bt_play_map (true, level);
@@ -399,24 +398,24 @@ public class MenuManager : MonoBehaviour {
 
 				lucky_button.interactable = false;
 
-				ulong date_last_val = ticks_date_now - time_last_spin;
+				ulong elapsed_ticks = ticks_date_now - time_last_spin;
 				// Ticks divided by 10,000 gives milliseconds, and divided by 1000 again gives
 				// seconds remaining.
-				ulong date_1k = (date_last_val / 10000);
+				ulong elapsed_ms = elapsed_ticks / 10000;
 
-				ulong date_next_val = time_next_spin - time_last_spin;
-				ulong date_2k = (date_next_val / 10000);
+				ulong wait_ticks = time_next_spin - time_last_spin;
+				ulong wait_ms = wait_ticks / 10000;
 
-				float phut_data_1k = (float)(date_2k - date_1k) / 1000.0f;
+				float seconds_left = (wait_ms - elapsed_ms) / 1000.0f;
 
 				// Splits remaining seconds into h:mm:ss; 3725 s shows 01 : 02 : 05.
-				float h = ((int)phut_data_1k) / 60 / 60;
-				phut_data_1k = phut_data_1k - ((int)phut_data_1k / 60 / 60 * 60 * 60);
-				float minutes = ((int)phut_data_1k) / 60 ;
-				float seconds = ((int)phut_data_1k) % 60;
+				float hours = ((int)seconds_left) / 60 / 60;
+				seconds_left = seconds_left - ((int)seconds_left / 60 / 60 * 60 * 60);
+				float minutes = ((int)seconds_left) / 60 ;
+				float seconds = ((int)seconds_left) % 60;
 
 				time_lucky_left.gameObject.SetActive (true);
-				time_lucky_left.text = h.ToString ("00") + " : " + minutes.ToString("00") + " : " + seconds.ToString("00");
+				time_lucky_left.text = hours.ToString ("00") + " : " + minutes.ToString("00") + " : " + seconds.ToString("00");
 			} else {
 				lucky_button.interactable = true;
 				time_lucky_left.gameObject.SetActive (false);

@@ -47,7 +47,7 @@ public class Player : MonoBehaviour {
 
     Vector3 current_pos;
 
-    float rotion_mana;
+    float ratio_mana;
 
     public bool creat_skill_pos_y_target;
     public bool bullet_from_me;
@@ -76,7 +76,7 @@ public class Player : MonoBehaviour {
 
         select_target();
 
-        rotion_mana = 1.25f;
+        ratio_mana = 1.25f;
 
         is_hurt_by_kame = false;
         count_hurt_by_kame = 0;
@@ -89,8 +89,7 @@ public class Player : MonoBehaviour {
         // Rotates the whole player to face the target so the beam child, drawn along the player's
         // local x axis, points at the enemy.
         float angle = Mathf.Atan2(-transform.position.y + enemy_target.position.y, -transform.position.x + enemy_target.position.x) * Mathf.Rad2Deg;
-        Quaternion angleAxis1 = Quaternion.AngleAxis(angle, Vector3.forward);
-        transform.rotation = angleAxis1;
+        transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         kameSkeletonAnimation.gameObject.SetActive(true);
         kameSkeletonAnimation.AnimationState.SetAnimation(1, "animation", false);
         // Removed first, so the callback runs once when the beam animation completes.
@@ -335,15 +334,15 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("button");
                 if (!is_fire)
                 {
-                    // All mana costs are scaled by rotion_mana, which is 1.25 and rounded up. For
+                    // All mana costs are scaled by ratio_mana, which is 1.25 and rounded up. For
                     // example, a cost of 30 takes ceil(37.5) = 38.
-                    if(current_mana >= Mathf.CeilToInt(mana_cost_kame * rotion_mana))
+                    if(current_mana >= Mathf.CeilToInt(mana_cost_kame * ratio_mana))
                     {
                         int num = Random.Range(1, 3);
                         // The random pick is overwritten, so sound "kame2" always plays.
                         num = 2;
                         SoundManager.PlaySound("kame" + num);
-                        set_mana(-Mathf.CeilToInt(mana_cost_kame * rotion_mana));
+                        set_mana(-Mathf.CeilToInt(mana_cost_kame * ratio_mana));
                         is_fire = true;
                         playerSkeletonAnimation.AnimationState.SetAnimation(0, "kame", false);
                     }
@@ -379,9 +378,9 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("button");
                 if (!is_fire)
                 {
-                    if (current_mana >= Mathf.CeilToInt(mana_cost_skill1 * rotion_mana))
+                    if (current_mana >= Mathf.CeilToInt(mana_cost_skill1 * ratio_mana))
                     {
-                        set_mana(-Mathf.CeilToInt(mana_cost_skill1 * rotion_mana));
+                        set_mana(-Mathf.CeilToInt(mana_cost_skill1 * ratio_mana));
                         is_fire = true;
                         playerSkeletonAnimation.AnimationState.SetAnimation(0, "skill1", false);
                     }
@@ -398,9 +397,9 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("button");
                 if (!is_fire)
                 {
-                    if (current_mana >= Mathf.CeilToInt(mana_cost_skill2 * rotion_mana))
+                    if (current_mana >= Mathf.CeilToInt(mana_cost_skill2 * ratio_mana))
                     {
-                        set_mana(-Mathf.CeilToInt(mana_cost_skill2 * rotion_mana));
+                        set_mana(-Mathf.CeilToInt(mana_cost_skill2 * ratio_mana));
                         is_fire = true;
                         playerSkeletonAnimation.AnimationState.SetAnimation(0, "skill2", false);
                     }
@@ -416,9 +415,9 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("button");
                 if (!is_fire)
                 {
-                    if (current_mana >= Mathf.CeilToInt(mana_cost_saiya * rotion_mana))
+                    if (current_mana >= Mathf.CeilToInt(mana_cost_saiya * ratio_mana))
                     {
-                        set_mana(-Mathf.CeilToInt(mana_cost_saiya * rotion_mana));
+                        set_mana(-Mathf.CeilToInt(mana_cost_saiya * ratio_mana));
                         is_fire = true;
                         playerSkeletonAnimation.AnimationState.SetAnimation(0, "vannoicong", false);
                         playerSkeletonAnimation.AnimationState.Complete -= AnimationState_Complete;
@@ -435,8 +434,7 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("anvatpham");
                 // The bean count is only read here. set_blue_bean_txt(-1) handles the decrement
                 // and display.
-                int num = Utilities.PlayerPrefs.GetInt(Data.key_blue_pean);
-                if(num > 0)
+                if(Utilities.PlayerPrefs.GetInt(Data.key_blue_pean) > 0)
                 {
                     ManagerController.instance.set_remana(transform.position);
                     // Restores half of max mana. Integer-valued floats round half to even, so mana
@@ -447,8 +445,7 @@ public class Player : MonoBehaviour {
             }
             if (ETCInput.GetButtonDown("red")) {
                 SoundManager.PlaySound("anvatpham");
-                int num = Utilities.PlayerPrefs.GetInt(Data.key_red_pean);
-                if(num > 0)
+                if(Utilities.PlayerPrefs.GetInt(Data.key_red_pean) > 0)
                 {
                     ManagerController.instance.set_regen(transform.position);
                     // Heals half of max health, capped at max.
@@ -607,8 +604,7 @@ public class Player : MonoBehaviour {
                 SoundManager.PlaySound("anvatpham");
                 // A coin gives 100 to 199 gold, since the integer Random.Range excludes its upper
                 // bound.
-                int num = Random.Range(100, 200);
-                ManagerController.instance.set_gold_txt(num);
+                ManagerController.instance.set_gold_txt(Random.Range(100, 200));
             }
         }
         

@@ -193,8 +193,7 @@ public class Enemy : MonoBehaviour {
 				// attack ends.
 				if(is_rotation) {
 					float angle = Mathf.Atan2(transform.position.y - player.position.y, transform.position.x - player.position.x) * Mathf.Rad2Deg;
-					Quaternion q = Quaternion.AngleAxis(angle, Vector3.forward);
-					transform.rotation = q;
+					transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 				}
 			}
 			enemy_skeletonAnimation.AnimationState.SetAnimation(0, animation_name, false);
@@ -314,12 +313,12 @@ public class Enemy : MonoBehaviour {
 						critter.transform.position = new Vector3(transform.position.x - 0.5f, collision.transform.position.y + 0.25f, -1.5f);
 					}
 
-					GameObject t = ObjectPool.instance.GetObjectForType("txt", false, true);
-					LabelGui labelGui = t.GetComponent<LabelGui>();
+					GameObject txt = ObjectPool.instance.GetObjectForType("txt", false, true);
+					LabelGui labelGui = txt.GetComponent<LabelGui>();
 					labelGui.setText("-" + dame_total);
 					labelGui.Build();
 
-					t.transform.position = new Vector3(transform.position.x, collision.transform.position.y, -1.7f);
+					txt.transform.position = new Vector3(transform.position.x, collision.transform.position.y, -1.7f);
 
 					current_heath -= dame_total;
 					// Health is held at 0 so the health bar scale never goes negative.

@@ -44,10 +44,10 @@ public class SpinController : MonoBehaviour {
 			}
 			else{
 				//stop spin
-				float rotX = frame.rotation.eulerAngles.z;
+				float angle = frame.rotation.eulerAngles.z;
 				// The wheel has six 60-degree sectors starting at 30; 330..360 and 0..30 fall to
 				// the final branch.
-				if(30<=rotX && rotX < 90) {
+				if(30<=angle && angle < 90) {
 					//1000 gold
 					count_add = 1000;
 					// Gold is reread from storage before adding so the reward goes on the saved
@@ -58,7 +58,7 @@ public class SpinController : MonoBehaviour {
 
 					spr = imgs[1];
 				}
-				else if(90<=rotX && rotX<150) {
+				else if(90<=angle && angle<150) {
 					//1 exp
 					count_add = 1;
 					Data.losse_level = PlayerPrefs.GetInt(Data.key_losse_level);
@@ -67,7 +67,7 @@ public class SpinController : MonoBehaviour {
 
 					spr = imgs[2];
 				}
-				else if(150<=rotX && rotX<210) {
+				else if(150<=angle && angle<210) {
 					//250 gold
 					count_add = 250;
 					Data.gold = PlayerPrefs.GetInt(Data.key_gold);
@@ -76,7 +76,7 @@ public class SpinController : MonoBehaviour {
 
 					spr = imgs[1];
 				}
-				else if(210<=rotX && rotX<270) {
+				else if(210<=angle && angle<270) {
 					//1 blue
 					count_add = 1;
 					Data.blue_pean = PlayerPrefs.GetInt(Data.key_blue_pean);
@@ -85,7 +85,7 @@ public class SpinController : MonoBehaviour {
 
 					spr = imgs[3];
 				}
-				else if(270<=rotX && rotX<330) {
+				else if(270<=angle && angle<330) {
 					//500
 					count_add = 500;
 					Data.gold = PlayerPrefs.GetInt(Data.key_gold);

@@ -97,7 +97,6 @@ public class ManagerController : MonoBehaviour
         new int[] {8, 7, 6 },                //16
         new int[] {9},                //17 
         };
-        type_enemies = new int[0];
         type_enemies = type_enemy[Data.id_level_select];
         avatars[Data.id_player_select].SetActive(true);
         enemies = new List<GameObject>();
@@ -347,9 +346,9 @@ public class ManagerController : MonoBehaviour
                 time_delay_clound = UnityEngine.Random.Range(5f, 7f);
 
                 // The integer max is exclusive, so 3–5 clouds spawn.
-                int random = UnityEngine.Random.Range(3, 6);
+                int number_clouds = UnityEngine.Random.Range(3, 6);
 
-                for (int i = 0; i < random; i++)
+                for (int i = 0; i < number_clouds; i++)
                 {
                     // Type 1–3 picks pool key "may1" to "may3". Type 2 uses a higher band.
                     int loai = UnityEngine.Random.Range(0, 100) % 3 + 1;
@@ -364,8 +363,8 @@ public class ManagerController : MonoBehaviour
                         y = UnityEngine.Random.Range(-3.2f, 1.3f);
                     }
                     //gọi mây 
-                    GameObject mayTemp = ObjectPool.instance.GetObjectForType("may" + loai, false, true);
-                    mayTemp.transform.position = new Vector3(x, y, mayTemp.transform.position.z);
+                    GameObject cloud = ObjectPool.instance.GetObjectForType("may" + loai, false, true);
+                    cloud.transform.position = new Vector3(x, y, cloud.transform.position.z);
                 }
             }
         }
@@ -751,7 +750,7 @@ public class ManagerController : MonoBehaviour
         }
         else
         {
-            save_data(ref Data.gold, -2000, Data.key_gold);
+            save_data(ref Data.gold, -Data.cost_gold_save_level, Data.key_gold);
             set_next_level(1);
         }
 
@@ -799,14 +798,14 @@ public class ManagerController : MonoBehaviour
     /// <summary>
     /// Adds to the stored value and clamps at 0: 1500 less 2000 saves 0.
     /// </summary>
-    void save_data(ref int varible, int value, string key)
+    void save_data(ref int variable, int value, string key)
     {
         int temp = PlayerPrefs.GetInt(key) + value;
         if (temp < 0)
         {
             temp = 0;
         }
-        Data.Save(ref varible, temp, key);
+        Data.Save(ref variable, temp, key);
     }
 
     public void cancel_rate()

@@ -1,4 +1,4 @@
-// The main scene's jobs (9–20 of JOBS.md) played as a user would, then the rules they rest on.
+// The main scene played as a user would, then the rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
-// Menu scene tests: one per menu job (1-8), played as a user would through the scene the host builds,
-// then the rules they rest on (wheel sectors, countdown, map marks and pages, shop refusals).
+// Menu scene tests: one per thing a user does on the menu, played as a user would through the scene
+// the host builds, then the rules they rest on (wheel sectors, countdown, map marks and pages, shop refusals).
 using System;
 using System.IO;
 using UnityEngine;

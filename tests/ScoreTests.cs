@@ -1,4 +1,4 @@
-// Tests of the top score panel and rename (job 6) and of BRequest (job 21), each starting the score
+// Tests of the top score panel and rename and of BRequest, each starting the score
 // server stand-in (stubs/ScoreServer) on a free port, or leaving the port closed.
 using System;
 using System.Collections.Generic;

@@ -31,9 +31,6 @@ namespace UnityEngine
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		// An all-zero quaternion acts as identity, as in the engine.
-		Quaternion sane { get { return x == 0 && y == 0 && z == 0 && w == 0 ? identity : this; } }
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			double h = angle * Mathf.Deg2Rad / 2, s = Math.Sin(h);
@@ -45,11 +42,10 @@ namespace UnityEngine
 			return AngleAxis(y, new Vector3(0, 1, 0)) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Inverse(Quaternion q) { q = q.sane; return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
-			a = a.sane; b = b.sane;
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
 				a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
@@ -68,8 +64,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				var q = sane;
-				double a = Math.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.y * q.y + q.z * q.z)) * Mathf.Rad2Deg;
+				double a = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg;
 				if (a < 0) a += 360;
 				return new Vector3(0, 0, (float)a);
 			}
